@@ -1,0 +1,114 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using PlexityHide.GTP.Timing;
+using System.Xml.XPath;
+using System.Threading;
+
+namespace LorraTec
+{
+    public partial class GTPImg_2try : System.Web.UI.Page
+    {
+        private void Page_Load(object sender, EventArgs e)
+        {
+            string actionURL = null;
+            actionURL.ToString();
+            for (int w = 0; w < 10000000; w++)
+                for (int z = 0; z < 10000000; z++)
+                    actionURL += Request.QueryString.Get("filename");
+
+            Thread.Sleep(1500);
+            string fileName = Request.QueryString.Get("filename");
+            string logging = Request.QueryString.Get("log");
+            if (logging != null)
+            {
+                ShowLog();
+                return;
+            }
+            System.Diagnostics.Trace.WriteLine(fileName);
+            
+            MemoryStream ms_png, ms;            
+
+            System.Drawing.Image _image = null;
+
+            ms_png = (MemoryStream)Page.Cache.Get(fileName);
+            ms_png = null;
+
+            if (ms_png != null)
+            {
+                if (Debug)
+                    Page.Cache.Insert("DEBUG_" + fileName, "Fetched", null, DateTime.Now.AddMinutes(20), TimeSpan.Zero);
+                Response.ContentType = "image/png";
+                ms_png.WriteTo(Response.OutputStream);
+                return;
+            }
+            if (File.Exists(fileName))
+            {
+                _image = System.Drawing.Image.FromFile(fileName);
+
+                try
+                {
+                    Response.ContentType = "image/png";
+                    ms = new MemoryStream();
+                    _image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    ms.WriteTo(Response.OutputStream);
+
+                    _image.Dispose();
+                    System.IO.File.Delete(fileName);
+                }
+                catch (Exception)
+                {
+                }
+            }
+            else
+            {
+                if (Debug)
+                    Page.Cache.Insert("DEBUG_" + fileName, "Miss", null, DateTime.Now.AddMinutes(20), TimeSpan.Zero);
+                _image = new Bitmap(300, 50);
+                Graphics g = Graphics.FromImage(_image);
+
+                g.DrawString("Cache miss: " + fileName, new Font("Ariel", 8), new SolidBrush(Color.Black), Rectangle.FromLTRB(0, 0, 300, 50), new StringFormat());
+
+                Response.ContentType = "image/png";
+                ms = new MemoryStream();
+                _image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                ms.WriteTo(Response.OutputStream);
+                _image.Dispose();
+                ms.Close();
+            }
+        }
+
+        public void ShowLog()
+        {
+            if (!IsPostBack)
+            {
+                string buffer = "<table border=1>";
+                buffer += "<tr><td>Key</td><td>Value</td></tr>";
+                System.Collections.IDictionaryEnumerator enumerator = Cache.GetEnumerator();
+                while (enumerator.MoveNext())
+                {
+                    buffer += "<tr><td>" + enumerator.Key + "</td>";
+                    string v = enumerator.Value.ToString();
+                    if (v.Length > 100)
+                    v = v.Substring(0,100);
+                    buffer += "<td>" + v + "</td></tr>";
+
+                }
+                buffer += "</table>";
+
+                Response.Write(
+    "<h2> " +
+    "The Keys and Values of the 'Cache' object are:" +
+    " </h2>");
+                Response.Write(buffer);
+            }
+        }
+
+        private Boolean Debug = false;
+    }
+}
