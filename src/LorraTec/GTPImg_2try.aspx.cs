@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
-using PlexityHide.GTP.Timing;
 using System.Xml.XPath;
 using System.Threading;
 
