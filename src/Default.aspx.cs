@@ -139,10 +139,9 @@ public partial class _Default : System.Web.UI.Page, System.Web.UI.IPostBackEvent
 
     void Gantt_ASP1_OnPostBackEvent(object sender, EventArgs e)
     {
-        // Only the third request parameter is read, and it is expected to hold "Select:<node key>"
-        // as built in the cell tuning handler. Anything without a colon splits into one part and
-        // is ignored.
-        string param = Page.Request.Params[2];
+        // The event argument is expected to hold "Select:<node key>" as built in the cell tuning
+        // handler. Anything without a colon splits into one part and is ignored.
+        string param = Page.Request.Params["__EVENTARGUMENT"];
         String[] split = param.Split(new Char[] { ':' });
 
         if (split.Length > 1) //it was not one intended (because it wasn't following the three-part structure, might have been registered with the controller from other components when an update occured.
