@@ -245,7 +245,8 @@ c.oncontextmenu=function(ev){return !up(ev.target,'data-r');};}";
             int rowsPerPage = Math.Max(1, ((int)Height.Value - Gantt.DateScalerHeight) / Grid.RowHeight);
             List<GridNode> shown = grid.Shown().Skip(CurrentPage * rowsPerPage).Take(rowsPerPage).ToList();
             int columnWidth = Gantt.GridWidth / Math.Max(1, grid.Columns.Count);
-            w.Write("<div id=\"{0}\"><table style=\"table-layout:fixed;border-collapse:collapse;font:12px sans-serif\"><tr style=\"height:{1}px\">", ClientID, Gantt.DateScalerHeight);
+            w.Write("<div id=\"{0}\" style=\"height:{1}px\"><table style=\"table-layout:fixed;border-collapse:collapse;font:12px sans-serif\"><tr style=\"height:{2}px\">",
+                ClientID, Height.Value, Gantt.DateScalerHeight);
             if (!HideGrid)
                 foreach (Column column in grid.Columns)
                     w.Write("<th style=\"width:{0}px\">{1}</th>", columnWidth, column.SortEnable

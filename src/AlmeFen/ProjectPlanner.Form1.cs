@@ -27,7 +27,6 @@ namespace AlmeFen_ProjectPlanner
             items.Columns.Add("stop", typeof(DateTime));
             dataSet1.Relations.Add("subtasks", tasks.Columns["id"], tasks.Columns["parent"]);
             dataSet1.Relations.Add("items", tasks.Columns["id"], items.Columns["task"]);
-            gantt1.Dock = DockStyle.Fill;
             Controls.Add(gantt1);
         }
 
@@ -43,7 +42,7 @@ namespace AlmeFen_ProjectPlanner
             gantt1.TimeItemLayouts.Add(new TimeItemLayout { Name = "task", Color = Color.CornflowerBlue });
             gantt1.Grid.OnNodeInserted += new NodeEventHandler(Grid_OnNodeInserted);
             DataView roots = new DataView(dataSet1.Tables["task"]);
-            roots.RowFilter = "parent is null";
+            roots.RowFilter = "[parent] is null";
             gantt1.GridProperties.RootNodes_DataSource = roots;
         }
 

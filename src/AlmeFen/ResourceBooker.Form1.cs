@@ -23,7 +23,6 @@ namespace AlmeFen_ResourceBooker_wf
             bookings.Columns.Add("Start", typeof(DateTime));
             bookings.Columns.Add("Stop", typeof(DateTime));
             dataSet1.Relations.Add("ResourceBookings", resources.Columns["Id"], bookings.Columns["ResourceId"]);
-            gantt1.Dock = DockStyle.Fill;
             Controls.Add(gantt1);
         }
 

@@ -26,7 +26,6 @@ namespace AlmeFen_WeeklyPlanner_wf
             days.Columns.Add("Id", typeof(int));
             days.Columns.Add("Day");
             days.Columns.Add("Date", typeof(DateTime));
-            gantt1.Dock = DockStyle.Fill;
             Controls.Add(gantt1);
         }
 
