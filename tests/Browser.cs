@@ -18,14 +18,14 @@ public class Browser
         Timeout = TimeSpan.FromMinutes(3),
     };
     readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-    string path;
+    string path, manager;
 
     public string Html { get; private set; }
     public HttpResponseMessage Response { get; private set; }
 
-    public static async Task<Browser> Open(string path)
+    public static async Task<Browser> Open(string path, string manager = "ToolkitScriptManager1")
     {
-        Browser browser = new Browser { path = path };
+        Browser browser = new Browser { path = path, manager = manager };
         await browser.Get();
         return browser;
     }
@@ -33,7 +33,7 @@ public class Browser
     public async Task Get() => Read(await http.GetAsync(path), false);
 
     /// <summary>A partial postback of the UpdatePanel to a control's event (or a clicked button).</summary>
-    public Task PostBack(string target, string argument = "", string button = null, string manager = "ToolkitScriptManager1", string panel = "UpdatePanel1")
+    public Task PostBack(string target, string argument = "", string button = null, string panel = "UpdatePanel1")
     {
         List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>> { new(manager, panel + "|" + (button ?? target)) };
         form.AddRange(Fields(target, argument));
@@ -43,7 +43,7 @@ public class Browser
         return Post(form, true);
     }
 
-    public Task Click(string button, string manager = "ToolkitScriptManager1") => PostBack("", "", button, manager);
+    public Task Click(string button) => PostBack("", "", button);
 
     /// <summary>A full postback, with extra fields such as a clicked button.</summary>
     public Task FullPostBack(string target, string argument, params KeyValuePair<string, string>[] extra) =>
