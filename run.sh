@@ -29,7 +29,9 @@ http {
   }
 }
 EOF
-DISPLAY=:$(cat "$tmp/display") fastcgi-mono-server4 /applications=/:"$PWD/src" /socket=tcp:127.0.0.1:$((port + 1)) & pids+=($!)
+# One request at a time: Mono's GDI+ text code (used by WinForms and by printing) crashes the
+# process when two requests run it at once.
+DISPLAY=:$(cat "$tmp/display") fastcgi-mono-server4 /applications=/:"$PWD/src" /socket=tcp:127.0.0.1:$((port + 1)) /maxconns=1 /maxreqs=1 & pids+=($!)
 nginx -p "$tmp" -c "$tmp/nginx.conf" -g 'daemon off;' & pids+=($!)
 echo "Serving http://127.0.0.1:$port/"
 wait

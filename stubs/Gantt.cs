@@ -85,7 +85,7 @@ namespace PlexityHide.GTP
         public GridNode GridNode { get; internal set; }
         public int Index => Column.Index;
         public CellContent Content { get; } = new CellContent();
-        public CellLayout Layout { get; set; }
+        internal CellLayout Layout { get; set; }
     }
 
     public class GridNode
@@ -107,7 +107,7 @@ namespace PlexityHide.GTP
         }
 
         internal GanttRow GanttRow { get; }
-        public List<GridNode> SubNodes { get; } = new List<GridNode>();
+        internal List<GridNode> SubNodes { get; } = new List<GridNode>();
         public object ListItemWhenDataBound() => item;
         public Cell GetCell(int i) => cells[i];
         public string CellValueAsString(int i) => Convert.ToString(cells[i].Content.Value);
@@ -126,7 +126,7 @@ namespace PlexityHide.GTP
         public DateTime Start { get; set; }
         public DateTime Stop { get; set; }
         public GanttRow GanttRow { get; internal set; }
-        public Layer Layer { get; internal set; }
+        internal Layer Layer { get; set; }
         public object ListItemWhenDataBound() => item;
     }
 
@@ -141,7 +141,7 @@ namespace PlexityHide.GTP
         public string NameInDS_TimeItemLayout { get; set; }
         public DataView DataSource { get; set; }
 
-        public List<TimeItem> TimeItems =>
+        internal List<TimeItem> TimeItems =>
             (DataSource?.Cast<DataRowView>() ?? Enumerable.Empty<DataRowView>()).Select(v => new TimeItem
             {
                 item = v, GanttRow = row, Layer = this,
@@ -189,7 +189,7 @@ namespace PlexityHide.GTP
     /// <summary>The grid, which also holds the settings of Gantt.GridProperties.</summary>
     public class Grid
     {
-        public const int RowHeight = 20;
+        internal const int RowHeight = 20;
         readonly Gantt gantt;
         object boundSource;
         bool dirty;

@@ -111,3 +111,24 @@ public class DefaultPageTests
         Assert.Contains("happy.jpg", b.Html);
     }
 }
+
+public class ChartRulesTests
+{
+    [Fact]
+    public async Task AStaleNodeKeyIsSkipped()
+    {
+        Browser b = await Browser.Open("Default.aspx");
+        await b.FullPostBack("__Page", "DELETE:7");
+        await b.PostBack("Gantt_ASP1", "Select:1-5");
+        Assert.Contains("Design", b.Html);
+        Assert.DoesNotContain("background:Yellow", b.Html);
+    }
+
+    [Fact]
+    public async Task ASecondHeaderClickSortsDescending()
+    {
+        Browser b = await Browser.Open("WebProjectPlanner.aspx");
+        await b.PostBack("Gantt_ASP1", "S:1");
+        Assert.Matches("data-n=\"0\"(.|\n)*data-n=\"2\"(.|\n)*data-n=\"1\"", b.Html);
+    }
+}
