@@ -303,7 +303,9 @@ namespace PlexityHide.GTP
         /// <summary>The time at x pixels into the time area, linear from StartTime to StopTime.</summary>
         public DateTime PixelToTime(int x) => StartTime + TimeSpan.FromTicks((StopTime - StartTime).Ticks * x / Math.Max(1, gantt.TimeAreaWidth));
 
-        internal int TimeToPixel(DateTime time) => (int)((time - StartTime).Ticks * gantt.TimeAreaWidth / Math.Max(1, (StopTime - StartTime).Ticks));
+        /// <summary>The x of a time in a time area this wide (the chart's own when not given).</summary>
+        internal int TimeToPixel(DateTime time, int width = -1) =>
+            (int)((time - StartTime).Ticks * (width < 0 ? gantt.TimeAreaWidth : width) / Math.Max(1, (StopTime - StartTime).Ticks));
     }
 
     public class TimeItemLinks
@@ -405,9 +407,8 @@ namespace PlexityHide.GTP
                 g.DrawString(shown[i].CellValueAsString(0), Font, Brushes.Black, rect.Left, y + 3);
                 foreach (TimeItem ti in shown[i].GanttRow.Layers[0].TimeItems)
                 {
-                    long span = Math.Max(1, (DateScaler.StopTime - DateScaler.StartTime).Ticks);
-                    int left = x + (int)((ti.Start - DateScaler.StartTime).Ticks * (rect.Right - x) / span);
-                    int right = x + (int)((ti.Stop - DateScaler.StartTime).Ticks * (rect.Right - x) / span);
+                    int left = x + DateScaler.TimeToPixel(ti.Start, rect.Right - x);
+                    int right = x + DateScaler.TimeToPixel(ti.Stop, rect.Right - x);
                     using (Brush brush = new SolidBrush(Layout(ti.Layer.LayoutName(ti)).Color))
                         g.FillRectangle(brush, left, y + 2, Math.Max(2, right - left), Grid.RowHeight - 4);
                 }

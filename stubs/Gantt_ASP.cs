@@ -203,7 +203,8 @@ namespace PlexityHide.GTP.WEB
                     SetSortColumn(!(Gantt.SortColumn == column && Gantt.SortAscending), column);
                     break;
                 case "E":
-                    SetExpandedStatusForGridNode(GridNodeFromKey(a[1]), !Gantt.IsExpanded(GridNodeFromKey(a[1])));
+                    GridNode toggled = GridNodeFromKey(a[1]);
+                    SetExpandedStatusForGridNode(toggled, !Gantt.IsExpanded(toggled));
                     break;
             }
             OnPostBackEvent?.Invoke(this, EventArgs.Empty);
@@ -270,10 +271,9 @@ c.oncontextmenu=function(ev){return !up(ev.target,'data-r');};}";
                         int level = 0;
                         for (GridNode p = node.parent; p != null; p = p.parent)
                             level++;
-                        tree = string.Format("<span style=\"display:inline-block;width:{0}px\"></span>", level * 12 + 12);
+                        tree = string.Format("<span style=\"display:inline-block;width:{0}px\"></span>", level * 12 + (node.SubNodes.Count > 0 ? 0 : 12));
                         if (node.SubNodes.Count > 0)
-                            tree = string.Format("<span style=\"display:inline-block;width:{0}px\"></span><a href=\"{1}\">{2}</a> ", level * 12,
-                                Page.ClientScript.GetPostBackClientHyperlink(this, "E:" + key), Gantt.IsExpanded(node) ? "-" : "+");
+                            tree += string.Format("<a href=\"{0}\">{1}</a> ", Page.ClientScript.GetPostBackClientHyperlink(this, "E:" + key), Gantt.IsExpanded(node) ? "-" : "+");
                     }
                     w.Write("<td style=\"overflow:hidden;white-space:nowrap{0}\"><div {1}>{2}{3}</div></td>",
                         cell.Layout != null && cell.Layout.BackgroundUse ? ";background:" + Css(cell.Layout.BackgroundColor) : "", attributes.result, tree, content.Content);
