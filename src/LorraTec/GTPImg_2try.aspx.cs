@@ -15,12 +15,6 @@ namespace LorraTec
     {
         private void Page_Load(object sender, EventArgs e)
         {
-            string actionURL = null;
-            actionURL.ToString();
-            for (int w = 0; w < 10000000; w++)
-                for (int z = 0; z < 10000000; z++)
-                    actionURL += Request.QueryString.Get("filename");
-
             Thread.Sleep(1500);
             string fileName = Request.QueryString.Get("filename");
             string logging = Request.QueryString.Get("log");
@@ -36,7 +30,6 @@ namespace LorraTec
             System.Drawing.Image _image = null;
 
             ms_png = (MemoryStream)Page.Cache.Get(fileName);
-            ms_png = null;
 
             if (ms_png != null)
             {
@@ -46,9 +39,11 @@ namespace LorraTec
                 ms_png.WriteTo(Response.OutputStream);
                 return;
             }
-            if (File.Exists(fileName))
+            // Only image files in the temp folder are served (and then deleted).
+            string filePath = Path.Combine(Path.GetTempPath(), Path.GetFileName(fileName));
+            if (File.Exists(filePath))
             {
-                _image = System.Drawing.Image.FromFile(fileName);
+                _image = System.Drawing.Image.FromFile(filePath);
 
                 try
                 {
@@ -58,10 +53,11 @@ namespace LorraTec
                     ms.WriteTo(Response.OutputStream);
 
                     _image.Dispose();
-                    System.IO.File.Delete(fileName);
+                    System.IO.File.Delete(filePath);
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
             else
@@ -69,9 +65,11 @@ namespace LorraTec
                 if (Debug)
                     Page.Cache.Insert("DEBUG_" + fileName, "Miss", null, DateTime.Now.AddMinutes(20), TimeSpan.Zero);
                 _image = new Bitmap(300, 50);
-                Graphics g = Graphics.FromImage(_image);
-
-                g.DrawString("Cache miss: " + fileName, new Font("Ariel", 8), new SolidBrush(Color.Black), Rectangle.FromLTRB(0, 0, 300, 50), new StringFormat());
+                using (Graphics g = Graphics.FromImage(_image))
+                using (Font font = new Font("Ariel", 8))
+                using (SolidBrush brush = new SolidBrush(Color.Black))
+                using (StringFormat format = new StringFormat())
+                    g.DrawString("Cache miss: " + fileName, font, brush, Rectangle.FromLTRB(0, 0, 300, 50), format);
 
                 Response.ContentType = "image/png";
                 ms = new MemoryStream();
