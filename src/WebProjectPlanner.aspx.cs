@@ -219,9 +219,8 @@ public partial class WebProjectPlanner : System.Web.UI.Page
         Response.ContentType = "image/jpeg";
         Response.AddHeader("Content-Disposition", "attachment; filename=GanttASP.jpeg");
         image.Save(Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-        // Response.End throws ThreadAbortException, so the two Dispose calls after it do not run.
-        Response.End();
         image.Dispose();
         g.Dispose();
+        Response.End();
     }
 }
