@@ -4,7 +4,7 @@ using Xunit;
 public class BookingPagesTests
 {
     [Fact]
-    public async Task R1_OpensOnResourcesAndTheirBookingsOfTheDay()
+    public async Task OpensOnResourcesAndTheirBookingsOfTheDay()
     {
         Browser b = await Browser.Open("WebAlmeFen_ResourceBooker.aspx");
         Assert.Contains("02/26/2007 08:00 - 02/27/2007 02:00", b.Html);
@@ -13,7 +13,7 @@ public class BookingPagesTests
     }
 
     [Fact]
-    public async Task R2_AMovedBookingKeepsItsNewTime()
+    public async Task AMovedBookingKeepsItsNewTime()
     {
         Browser b = await Browser.Open("WebAlmeFen_ResourceBooker.aspx", "ToolkitScriptManager2");
         await b.PostBack("Gantt_ASP1", "M:2_0:2:350");
@@ -22,7 +22,7 @@ public class BookingPagesTests
     }
 
     [Fact]
-    public async Task W1_OpensOnSevenDaysEachWithItsBookingsInTheFirstDaysHours()
+    public async Task OpensOnSevenDaysEachWithItsBookingsInTheFirstDaysHours()
     {
         Browser b = await Browser.Open("WebAlmeFen_WeeklyPlanner.aspx");
         Assert.Contains("02/26/2007 07:00 - 02/26/2007 15:00", b.Html);
@@ -31,7 +31,7 @@ public class BookingPagesTests
     }
 
     [Fact]
-    public async Task W2_ADragOnADayAddsABookingOnThatDay()
+    public async Task ADragOnADayAddsABookingOnThatDay()
     {
         Browser b = await Browser.Open("WebAlmeFen_WeeklyPlanner.aspx", "ToolkitScriptManager2");
         await b.PostBack("Gantt_ASP1", "C:5:350:525");

@@ -6,7 +6,7 @@ using Xunit;
 public class DefaultPageTests
 {
     [Fact]
-    public async Task D1_OpensOnTheTreeAndItsItems()
+    public async Task OpensOnTheTreeAndItsItems()
     {
         Browser b = await Browser.Open("Default.aspx");
         Assert.Contains("<img src=\"happy.jpg\" alt=\"Design\" height=\"10px\" width=\"10px\"/>Design", b.Html);
@@ -19,7 +19,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D2_LeftClickInAStripAddsATwoDayItemThere()
+    public async Task LeftClickInAStripAddsATwoDayItemThere()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.PostBack("Gantt_ASP1", "R:2:110:1");
@@ -32,7 +32,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D3_DraggedItemShiftsInItsRowAndKeepsItsTimesOnAnother()
+    public async Task DraggedItemShiftsInItsRowAndKeepsItsTimesOnAnother()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.PostBack("Gantt_ASP1", "M:0_0:0:44");
@@ -43,7 +43,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D4_DeleteRemovesTheNode()
+    public async Task DeleteRemovesTheNode()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.FullPostBack("__Page", "DELETE:0");
@@ -52,7 +52,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D5_SelectPaintsTheRowYellowForLaterPostbacks()
+    public async Task SelectPaintsTheRowYellowForLaterPostbacks()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.PostBack("Gantt_ASP1", "Select:1");
@@ -62,7 +62,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D6_ItemClickShowsItsStartDate()
+    public async Task ItemClickShowsItsStartDate()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.PostBack("Gantt_ASP1", "T:1_0");
@@ -70,7 +70,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D7_NodeClickShowsItsTextAndKey()
+    public async Task NodeClickShowsItsTextAndKey()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.PostBack("Gantt_ASP1", "N:1");
@@ -78,7 +78,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D8_AddMoreRowsAddsTwentyNodesWithSubnodes()
+    public async Task AddMoreRowsAddsTwentyNodesWithSubnodes()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.Click("ButtonAddMoreRows");
@@ -89,7 +89,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D9_GoToPageShowsTheFourthPage()
+    public async Task GoToPageShowsTheFourthPage()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.Click("ButtonAddMoreRows");
@@ -100,7 +100,7 @@ public class DefaultPageTests
     }
 
     [Fact]
-    public async Task D10_TheGridHidesAndShows()
+    public async Task TheGridHidesAndShows()
     {
         Browser b = await Browser.Open("Default.aspx");
         await b.Click("Button1");

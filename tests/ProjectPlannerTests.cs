@@ -8,7 +8,7 @@ public class ProjectPlannerTests
     static string Rows(Browser b) => string.Join(",", Regex.Matches(b.Html, "<tr data-n=\"([^\"]+)\"").Select(m => m.Groups[1].Value));
 
     [Fact]
-    public async Task P1_OpensExpandedSortedOnColumnOneWithCellTooltips()
+    public async Task OpensExpandedSortedOnColumnOneWithCellTooltips()
     {
         Browser b = await Browser.Open("WebProjectPlanner.aspx");
         Assert.Equal("1,1-1,1-0,2,0,0-1,0-0", Rows(b));
@@ -16,7 +16,7 @@ public class ProjectPlannerTests
     }
 
     [Fact]
-    public async Task P2_HeaderClickSortsOnThatColumn()
+    public async Task HeaderClickSortsOnThatColumn()
     {
         Browser b = await Browser.Open("WebProjectPlanner.aspx");
         await b.PostBack("Gantt_ASP1", "S:0");
@@ -24,7 +24,7 @@ public class ProjectPlannerTests
     }
 
     [Fact]
-    public async Task P3_StripClickOpensThePopupOfTheRow()
+    public async Task StripClickOpensThePopupOfTheRow()
     {
         Browser b = await Browser.Open("WebProjectPlanner.aspx");
         await b.PostBack("Gantt_ASP1", "R:1-0:100:1");
@@ -33,7 +33,7 @@ public class ProjectPlannerTests
     }
 
     [Fact]
-    public async Task P4_ItemClickRunsTheAlertAndAPostedOneOpensThePopup()
+    public async Task ItemClickRunsTheAlertAndAPostedOneOpensThePopup()
     {
         Browser b = await Browser.Open("WebProjectPlanner.aspx");
         Assert.Contains("continueWithPostBack=false;');", b.Html);
@@ -42,7 +42,7 @@ public class ProjectPlannerTests
     }
 
     [Fact]
-    public async Task P5_CreatedAndMovedItemsAreKeptAndTheHeightFitsTheRows()
+    public async Task CreatedAndMovedItemsAreKeptAndTheHeightFitsTheRows()
     {
         Browser b = await Browser.Open("WebProjectPlanner.aspx");
         await b.PostBack("Gantt_ASP1", "C:0:300:390");
@@ -54,7 +54,7 @@ public class ProjectPlannerTests
     }
 
     [Fact]
-    public async Task P6_PrintAnswersAJpegDownload()
+    public async Task PrintAnswersAJpegDownload()
     {
         Browser b = await Browser.Open("WebProjectPlanner.aspx");
         await b.FullPostBack("", "", new System.Collections.Generic.KeyValuePair<string, string>("ButtonPrint", "Print"));
