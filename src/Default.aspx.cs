@@ -308,8 +308,7 @@ public partial class _Default : System.Web.UI.Page, System.Web.UI.IPostBackEvent
 
     public void RaisePostBackEvent(string eventArgument)
     {
-        string param = eventArgument;
-        String[] split = param.Split(new Char[] { ':' });
+        String[] split = eventArgument.Split(new Char[] { ':' });
 
         if (split.Length > 1) //it was not one intended (because it wasn't following the three-part structure, might have been registered with the controller from other components when an update occured.
         {
