@@ -45,20 +45,13 @@ namespace LorraTec
             {
                 _image = System.Drawing.Image.FromFile(filePath);
 
-                try
-                {
-                    Response.ContentType = "image/png";
-                    ms = new MemoryStream();
-                    _image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                    ms.WriteTo(Response.OutputStream);
+                Response.ContentType = "image/png";
+                ms = new MemoryStream();
+                _image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                ms.WriteTo(Response.OutputStream);
 
-                    _image.Dispose();
-                    System.IO.File.Delete(filePath);
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                _image.Dispose();
+                System.IO.File.Delete(filePath);
             }
             else
             {
