@@ -59,7 +59,7 @@ namespace LorraTec
                     Page.Cache.Insert("DEBUG_" + fileName, "Miss", null, DateTime.Now.AddMinutes(20), TimeSpan.Zero);
                 _image = new Bitmap(300, 50);
                 using (Graphics g = Graphics.FromImage(_image))
-                using (Font font = new Font("Ariel", 8))
+                using (Font font = new Font("Arial", 8))
                 using (SolidBrush brush = new SolidBrush(Color.Black))
                 using (StringFormat format = new StringFormat())
                     g.DrawString("Cache miss: " + fileName, font, brush, Rectangle.FromLTRB(0, 0, 300, 50), format);
